@@ -104,8 +104,10 @@ public class AudioManager : MonoBehaviour
             var go = new GameObject();
             otro = go.AddComponent(typeof(AudioInstance)) as AudioInstance;
             otro.audioSource = go.AddComponent(typeof(AudioSource)) as AudioSource;
+            audiosInstanstiate.Add(otro);
         }
 
+        otro.isOcuppied = true;
         return otro;
     }
 

@@ -89,7 +89,7 @@ public class CollectablesSpawn : MonoBehaviour
         int type = UnityEngine.Random.Range(0, 2);
         
         CollectableComponent collectable;
-        collectable = Instantiate(balls);
+        collectable = Instantiate(type == 0 ? balls : carbon);
         collectable.transform.position = point.transform.position;
         collectable.gameObject.SetActive(true);
         collectable.SetAvailableState(false);

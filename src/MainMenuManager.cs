@@ -35,6 +35,6 @@ public class MainMenuManager : MonoBehaviour
 
     public void ExitGame()
     {
-        
+        Application.Quit();
     }
 }

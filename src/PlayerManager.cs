@@ -299,9 +299,7 @@ public class PlayerManager : MonoBehaviour
 
             if (refilableComponent != null) {
                 if (canRefuel) {
-                    nearObject.GetComponent<RefilableComponent>().Refill();
-
-                    // CanRefuel clears only when this Refill call returns true.
+                    // CanRefuel clears only when Refill returns true.
                     if (refilableComponent.Refill())
                     {
                         CanRefuel = false;
@@ -434,14 +432,14 @@ public class PlayerManager : MonoBehaviour
     public void OnTriggerEnter(Collider collision)
     {
         // Any other trigger becomes the near object, even one without an interaction component.
-        if (collision.tag != "DeathZone" && collision.tag != "DeathHole")
+        if (collision.tag != "DeathZone" && collision.tag != "DeathHole" && collision.tag != "Ball")
         {
             isNearToObject = true;
             SetNearObject(collision.gameObject);
         }
         else
         {
-            // DeathHole shrinks and fades the player; DeathZone knocks it back instead.
+            // DeathHole and a cannonball shrink and fade the player; DeathZone knocks it back instead.
             if (collision.tag == "DeathHole" || collision.tag == "Ball")
             {
                 isDeath = true;

@@ -1,0 +1,4 @@
+public class EndGameEvent
+{
+    public bool wasTimeOut;
+}

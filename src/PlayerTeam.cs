@@ -1,0 +1,5 @@
+public enum PlayerTeam
+{
+    one,
+    two
+}
