@@ -14,12 +14,15 @@ namespace DG.Tweening
         private float elapsed;
         private Action onComplete;
 
-        internal Tween(float duration, Action<float> apply)
+        private Tween(float duration, Action<float> apply)
         {
-            this.duration = duration;
-            this.apply = apply;
+            (this.duration, this.apply) = (duration, apply);
             running.Add(this);
         }
+
+        /// <summary>Moves a value from its start to its end as progress goes from 0 to 1.</summary>
+        internal static Tween To(float start, float end, float duration, Action<float> set) =>
+            new Tween(duration, k => set(start + (end - start) * k));
 
         public Tween OnComplete(Action action)
         {
@@ -32,9 +35,8 @@ namespace DG.Tweening
             foreach (Tween tween in running.ToArray())
             {
                 tween.elapsed += deltaTime;
-                float progress = Math.Min(1, tween.elapsed / tween.duration);
-                tween.apply(progress);
-                if (progress >= 1)
+                tween.apply(Math.Min(1, tween.elapsed / tween.duration));
+                if (tween.elapsed >= tween.duration)
                 {
                     running.Remove(tween);
                     tween.onComplete?.Invoke();
@@ -45,22 +47,13 @@ namespace DG.Tweening
 
     public static class TweenShortcuts
     {
-        public static Tween DOFade(this AudioSource source, float endValue, float duration)
-        {
-            float start = source.volume;
-            return new Tween(duration, k => source.volume = start + (endValue - start) * k);
-        }
+        public static Tween DOFade(this AudioSource source, float endValue, float duration) =>
+            Tween.To(source.volume, endValue, duration, v => source.volume = v);
 
-        public static Tween DOFade(this SpriteRenderer renderer, float endValue, float duration)
-        {
-            float start = renderer.color.a;
-            return new Tween(duration, k => renderer.color = new Color(renderer.color.r, renderer.color.g, renderer.color.b, start + (endValue - start) * k));
-        }
+        public static Tween DOFade(this SpriteRenderer renderer, float endValue, float duration) =>
+            Tween.To(renderer.color.a, endValue, duration, v => renderer.color.a = v);
 
-        public static Tween DOScale(this Transform transform, float endValue, float duration)
-        {
-            Vector3 start = transform.localScale;
-            return new Tween(duration, k => transform.localScale = start + (Vector3.one * endValue - start) * k);
-        }
+        public static Tween DOScale(this Transform transform, float endValue, float duration) =>
+            Tween.To(transform.localScale.x, endValue, duration, v => transform.localScale = Vector3.one * v);
     }
 }

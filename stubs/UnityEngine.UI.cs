@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace UnityEngine.Events
 {
@@ -23,7 +24,7 @@ namespace UnityEngine.UI
 
         public void Select() => EventSystem.current.SetSelectedGameObject(gameObject);
 
-        /// <summary>Only the highlight, and nothing is drawn.</summary>
+        // Only the highlight, and nothing is drawn.
         public void OnSelect(BaseEventData eventData)
         {
         }
@@ -49,13 +50,13 @@ namespace UnityEngine.EventSystems
 
         private void Awake() => current = this;
 
-        /// <summary>Submit clicks the selected button while it is active, as the input module does.</summary>
+        // Submit clicks the selected button while it is active, as the input module does.
         private void Update()
         {
             GameObject selected = currentSelectedGameObject;
-            if (Input.GetButtonDown("Submit") && selected && selected.activeSelf && selected.GetComponent<UI.Button>())
+            if (Input.GetButtonDown("Submit") && selected && selected.activeSelf)
             {
-                selected.GetComponent<UI.Button>().onClick.Invoke();
+                selected.GetComponent<Button>()?.onClick.Invoke();
             }
         }
     }
@@ -70,18 +71,18 @@ namespace UnityEngine.SceneManagement
 
         public static string activeSceneName { get; private set; }
 
-        /// <summary>The host's builder for a scene name, standing in for the scenes in the build settings.</summary>
+        // The host's builder for each scene name stands in for the scenes in the build settings.
         public static void Register(string sceneName, Action builder) => builders[sceneName] = builder;
 
-        /// <summary>The scene is loaded at the start of the next frame.</summary>
+        // The scene is loaded at the start of the next frame.
         public static void LoadScene(string sceneName)
         {
-            if (!builders.ContainsKey(sceneName))
+            if (builders.ContainsKey(sceneName))
             {
-                Debug.LogError($"Scene '{sceneName}' couldn't be loaded: it is not registered");
+                pending = sceneName;
                 return;
             }
-            pending = sceneName;
+            Debug.LogError($"Scene '{sceneName}' couldn't be loaded: it is not registered");
         }
 
         internal static void Build()
