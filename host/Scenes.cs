@@ -51,6 +51,7 @@ public static class Scenes
         instructions.next = MakeButton("Next", instructions.Next);
         instructions.back = MakeButton("Back", instructions.Back);
         instructions.play = MakeButton("Play", instructions.Play);
+        instructions.play.gameObject.SetActive(false);
     }
 
     /// <summary>

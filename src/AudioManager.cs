@@ -112,10 +112,11 @@ public class AudioManager : MonoBehaviour
     }
 
     public void StopAudioInstance(AudioInstance audio) {
-        // The flag is cleared at once, but the source fades for another 0.2s before Stop.
-        audio.isOcuppied = false;
+        // The flag is cleared only after the 0.2s fade and Stop, so a fading source is not handed
+        // out again.
         audio.audioSource.DOFade(0, 0.2f).OnComplete(() => {
             audio.audioSource.Stop();
+            audio.isOcuppied = false;
         });
     }
 

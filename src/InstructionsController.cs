@@ -42,6 +42,7 @@ public class InstructionsController : MonoBehaviour
 
             if (id == slides.Length -1)
             {
+                play.gameObject.SetActive(true);
                 play.Select();
             }
 

@@ -313,7 +313,7 @@ public class PlayerManager : MonoBehaviour
 
     private void Attack()
     {
-        if (playerInput.Action2.WasPressed)
+        if (playerInput.Action2.WasPressed && canAttack)
         {
             canAttack = false;
             

@@ -25,6 +25,13 @@ public class PostProcessExample : MonoBehaviour
 
     void OnRenderImage(RenderTexture src, RenderTexture dest)
     {
+        // A material cleared after Awake (in edit mode) passes the image through unchanged.
+        if (PostProcessMat == null)
+        {
+            Graphics.Blit(src, dest);
+            return;
+        }
+
         // Reassigned every frame so texture changes take effect immediately. The shader needs
         // these property names.
         PostProcessMat.SetTexture("_MainTex", renderText);

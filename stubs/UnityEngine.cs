@@ -303,7 +303,7 @@ namespace UnityEngine
         // Nothing is drawn; the blits are counted.
         public static int blitCount;
 
-        public static void Blit(RenderTexture source, RenderTexture dest, Material mat) => blitCount++;
+        public static void Blit(RenderTexture source, RenderTexture dest, Material mat = null) => blitCount++;
     }
 
     public static class Application

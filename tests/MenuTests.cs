@@ -39,6 +39,7 @@ public class MenuTests
         Assert.True(instructions.slides[0].activeSelf && !instructions.slides[1].activeSelf);
         Game.Get<Button>("Next").onClick.Invoke();
         Game.Get<Button>("Next").onClick.Invoke();
+        Assert.True(instructions.play.gameObject.activeSelf);
         Input.PressButton("Submit");
         Game.Run(2 * EngineLoop.FRAME_TIME);
         Assert.Equal("SceneManager", SceneManager.activeSceneName);

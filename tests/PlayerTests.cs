@@ -33,6 +33,13 @@ public class PlayerTests
         Assert.Equal(10, Game.Get<Rigidbody>("Player2").velocity.z, 3);
         Game.Run(0.25f);
         Assert.False(Player(2).isPushed);
+        // The next push comes 3 s after the last.
+        Game.Put("Player2", -1.5f, -2);
+        Game.Pad(1).Action2.Value = 0;
+        Game.Run(0);
+        Game.Pad(1).Action2.Value = 1;
+        Game.Run(0);
+        Assert.False(Player(2).isPushed);
     }
 
     [Fact]

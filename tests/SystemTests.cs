@@ -15,6 +15,7 @@ public class SystemTests
         AudioInstance loop = audio.PlayLooping(AudioManager.REPAIR);
         Assert.True(loop.audioSource.loop);
         audio.StopAudioInstance(loop);
+        Assert.NotSame(loop, audio.Play(AudioManager.DIE));
         Game.Run(0.1f);
         Assert.InRange(loop.audioSource.volume, 0.1f, 0.9f);
         Game.Run(0.15f);
@@ -77,5 +78,9 @@ public class SystemTests
         Assert.False(new GameObject().AddComponent<PostProcessExample>().enabled);
         Game.Run(0);
         Assert.Equal(blits + 4, Graphics.blitCount);
+        // A material cleared after Awake passes the image through.
+        post.PostProcessMat = null;
+        Game.Run(0);
+        Assert.Equal(blits + 5, Graphics.blitCount);
     }
 }
