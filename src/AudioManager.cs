@@ -102,8 +102,8 @@ public class AudioManager : MonoBehaviour
         if (otro == null)
         {
             var go = new GameObject();
-            otro = go.AddComponent(typeof(AudioInstance)) as AudioInstance;
-            otro.audioSource = go.AddComponent(typeof(AudioSource)) as AudioSource;
+            otro = go.AddComponent<AudioInstance>();
+            otro.audioSource = go.AddComponent<AudioSource>();
             audiosInstanstiate.Add(otro);
         }
 
