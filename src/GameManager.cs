@@ -207,8 +207,7 @@ public class GameManager : MonoBehaviour
     private string ParseTime(float totalSeconds)
     {
         TimeSpan t = TimeSpan.FromSeconds(totalSeconds);
-        string answer = t.ToString(@"hh\:mm\:ss");
-        return answer;
+        return t.ToString(@"hh\:mm\:ss");
     }
     
     /// <summary>
