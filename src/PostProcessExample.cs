@@ -20,7 +20,6 @@ public class PostProcessExample : MonoBehaviour
             enabled = false;
             return;
         }
-        PostProcessMat.mainTexture = PostProcessMat.mainTexture;
     }
 
     void OnRenderImage(RenderTexture src, RenderTexture dest)

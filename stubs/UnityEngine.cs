@@ -292,7 +292,6 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Texture mainTexture;
         public readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 
         public void SetTexture(string name, Texture value) => textures[name] = value;
