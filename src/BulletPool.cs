@@ -14,7 +14,7 @@ public class BulletPool : MonoBehaviour
 
     [SerializeField] private List<GameObject> objs;
 
-    private GameObject currentFiller;
+    private GameObject currentBullet;
 
     void Awake()
     {
@@ -54,18 +54,18 @@ public class BulletPool : MonoBehaviour
     /// Release only objects taken from this pool. Releasing the same object twice puts it in the
     /// list twice.
     /// </summary>
-    public void ReleaseObject(GameObject filler)
+    public void ReleaseObject(GameObject bullet)
     {
-        filler.gameObject.SetActive(false);
-        objs.Add(filler);
+        bullet.gameObject.SetActive(false);
+        objs.Add(bullet);
     }
 
     private void AddObject()
     {
-        currentFiller = Instantiate(obj);
-        currentFiller.transform.position = transform.position;
-        currentFiller.gameObject.SetActive(false);
-        objs.Add(currentFiller);
+        currentBullet = Instantiate(obj);
+        currentBullet.transform.position = transform.position;
+        currentBullet.gameObject.SetActive(false);
+        objs.Add(currentBullet);
     }
 
     private GameObject AllocateObject()
