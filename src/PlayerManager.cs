@@ -267,23 +267,23 @@ public class PlayerManager : MonoBehaviour
     {
         if (playerInput.LeftTrigger)
         {
-            ShootableComponent ShootableComponent = nearObject.GetComponent<ShootableComponent>();
+            ShootableComponent shootableComponent = nearObject.GetComponent<ShootableComponent>();
 
-            if (ShootableComponent != null)
+            if (shootableComponent != null)
             {
-                if (CanReload && !ShootableComponent.IsLoaded)
+                if (CanReload && !shootableComponent.IsLoaded)
                 {
                     // Ammo is used up only when ReloadWeapon reports success.
-                    if (ShootableComponent.ReloadWeapon())
+                    if (shootableComponent.ReloadWeapon())
                     {
                         CanReload = false;
                     }
                 }
-                else if (!CanReload && ShootableComponent.IsLoaded)
+                else if (!CanReload && shootableComponent.IsLoaded)
                 {
                     DebugController.LogMessage("NO BULLET TO RELOAD");
                 }
-                else if (CanReload && ShootableComponent.IsLoaded)
+                else if (CanReload && shootableComponent.IsLoaded)
                 {
                     DebugController.LogMessage("WEAPON ALREADY LOADED");
                 }
