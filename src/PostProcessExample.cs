@@ -18,7 +18,6 @@ public class PostProcessExample : MonoBehaviour
         {
             // Disabled without a material so OnRenderImage never blits with null.
             enabled = false;
-            return;
         }
     }
 
